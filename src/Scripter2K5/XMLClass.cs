@@ -96,13 +96,12 @@ namespace Scripter2K5
             switch (position)
             {
                 case InsertPosition.InsertAfter:
-                    // A node is passed as its own reference child here, which the XmlNode API only
-                    // accepts when that node is a child of itself.
-                    currNode.InsertAfter(ws, currNode);
+                    // Beside currNode, so it is inserted in currNode's parent.
+                    currNode.ParentNode.InsertAfter(ws, currNode);
                     break;
 
                 case InsertPosition.InsertBefore:
-                    currNode.InsertBefore(ws, currNode);
+                    currNode.ParentNode.InsertBefore(ws, currNode);
                     break;
 
                 case InsertPosition.InsertFirst:
@@ -205,12 +204,12 @@ namespace Scripter2K5
             // insert a XML specific node
             XmlDeclaration xDlc = doc.CreateXmlDeclaration("1.0", null, null);
             
-            //to insert the xml declaration in the first line, get the <Root element node and insert above it
-            XmlElement elmNode = doc.DocumentElement;
+            //to insert the xml declaration in the first line, get the document's first node and insert above it
+            XmlNode firstNode = doc.FirstChild;
            
-            // If the document has no root element yet, the reference node is null and the
-            // declaration is appended at the end.
-            doc.InsertBefore(xDlc, elmNode);
+            // If the document is empty, the reference node is null and the declaration is
+            // appended.
+            doc.InsertBefore(xDlc, firstNode);
         }
 
         /// <summary>
@@ -226,7 +225,7 @@ namespace Scripter2K5
         {
             // The node type name is used as the namespace URI, so "Element" gives xmlns="Element"
             // on the new node.
-            XmlElement elm = doc.CreateElement(nodeName, typeOfNode.ToString(), "");
+            XmlElement elm = doc.CreateElement(nodeName, typeOfNode.ToString());
 
             elm.InnerText = innerText;
             // The element is first appended to the root and then moved by the switch, since
