@@ -92,7 +92,7 @@ namespace Scripter2K5
             this.informationLabel.ForeColor = System.Drawing.SystemColors.ActiveCaption;
             this.informationLabel.Location = new System.Drawing.Point(1, 62);
             this.informationLabel.Name = "informationLabel";
-            this.informationLabel.Size = new System.Drawing.Size(332, 14);
+            this.informationLabel.Size = new System.Drawing.Size(332, 16);
             this.informationLabel.TabIndex = 9;
             this.informationLabel.Text = "Please Wait..............";
             this.informationLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;

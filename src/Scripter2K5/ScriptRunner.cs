@@ -47,9 +47,7 @@ namespace Scripter2K5
         private string xmlFileName = "ScriptFile" + System.DateTime.Now.Date.ToString("ddMMyyyy") + ".xml";
 
         /// <summary>
-        /// These counters are never reset, so a second run from the same form starts with
-        /// numberExecuted already past the list size and reports no progress until it passes
-        /// highestPercentageReached.
+        /// Reset by updateDatabase at the start of each run.
         /// </summary>
         private int highestPercentageReached = 0;
         private int percentCompleted = 0;
@@ -131,13 +129,19 @@ namespace Scripter2K5
             }
 
             // A nonzero count means the error is already logged, so nothing runs and the button
-            // stays disabled.
+            // is enabled again.
             if (readSQLScript() == 0)
             {
                 scriptRunnerProgressBar.Visible = true;
+                cancelButton.Visible = true;
+                cancelButton.Enabled = true;
                 informationLabel.Visible = true;
 
                 scriptBackgroundWorker.RunWorkerAsync();
+            }
+            else
+            {
+                executeScriptButton.Enabled = true;
             }
 
         }
@@ -270,8 +274,7 @@ namespace Scripter2K5
             }
             catch (Exception ex)
             {
-                // MakeLogEntry adds one to result again, so a single failure here returns 2.
-                result = result + 1;
+                // MakeLogEntry counts the failure in result.
                 MakeLogEntry(ex, "General Error");
                 return result;
             }
@@ -334,6 +337,8 @@ namespace Scripter2K5
         public long updateDatabase(BackgroundWorker worker, DoWorkEventArgs e)
         {
             long result = 0;
+            numberExecuted = 0;
+            highestPercentageReached = 0;
             string[] sqlCommandSeperators = new string[] { "\r\n", "\n" };
 
             using (SqlConnection conn = new System.Data.SqlClient.SqlConnection())
@@ -385,10 +390,9 @@ namespace Scripter2K5
                                 syntaxChecker = statement.Split(sqlCommandSeperators, StringSplitOptions.RemoveEmptyEntries);
                                 if (syntaxChecker.Length > 0)
                                 {
-                                    // The exception message goes in as the header and the label as
-                                    // the message, so the log line reads "[error] : Script
-                                    // Execution Error : While executing statement ...".
-                                    MakeLogEntry(ex.Message, "Script Execution Error", "While executing statement " + syntaxChecker[0]);
+                                    // The log line reads "[Script Execution Error] : error :
+                                    // While executing statement ...".
+                                    MakeLogEntry("Script Execution Error", ex.Message, "While executing statement " + syntaxChecker[0]);
                                 }
                                 else
                                 {
@@ -437,9 +441,8 @@ namespace Scripter2K5
                 }
             }
             scriptRunnerProgressBar.Visible = false;
-            // The execute button is not re-enabled here, only in cancelButton_Click, so after a
-            // normal finish it stays disabled.
             cancelButton.Enabled = false;
+            executeScriptButton.Enabled = true;
         }
 
         private void scriptBackgroundWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
