@@ -18,6 +18,12 @@ namespace Scripter2K5
         byte[] KeyForSql;
         byte[] IVForSql;
 
+        /// <summary>
+        /// Maps each byte to one character and back, so cipher text read as a string reaches
+        /// DecryptString unchanged.
+        /// </summary>
+        static readonly Encoding CipherTextEncoding = Encoding.GetEncoding(28591);
+
 
         List<string> sqlScriptStringList;
 
@@ -40,8 +46,8 @@ namespace Scripter2K5
                     sTemp = sTemp + i.ToString();
                 }
             }
-            ue.GetBytes(sTemp);
-            ue.GetBytes(sTemp);
+            KeyForSql = ue.GetBytes(sTemp);
+            IVForSql = ue.GetBytes(sTemp);
         }
 
         public CryptDecryptFunctions(string customPassword)
@@ -138,13 +144,17 @@ namespace Scripter2K5
                 {
                     return;
                 }
+                // Encrypted before the file is opened, since opening it empties it.
+                byte[] encryptedString = EncryptString(
+                    mainString, KeyForSql, IVForSql);
+                if (encryptedString == null)
+                {
+                    return;
+                }
                 using (FileStream fs = new FileStream(fileName, FileMode.Create))
                 {
                     using (BinaryWriter br = new BinaryWriter(fs))
                     {
-                        byte[] encryptedString = EncryptString(
-                            mainString, KeyForSql, IVForSql);
-
                         br.Write(encryptedString);
                         br.Close();
                     }
@@ -206,13 +216,17 @@ namespace Scripter2K5
                 {
                     return;
                 }
+                // Encrypted before the file is opened, since opening it empties it.
+                byte[] encryptedString = EncryptString(
+                    mainString, Key, IV);
+                if (encryptedString == null)
+                {
+                    return;
+                }
                 using (FileStream fs = new FileStream(fileName, FileMode.Create))
                 {
                     using (BinaryWriter br = new BinaryWriter(fs))
                     {
-                        byte[] encryptedString = EncryptString(
-                            mainString, Key, IV);
-
                         br.Write(encryptedString);
                         br.Close();
                     }
@@ -272,7 +286,7 @@ namespace Scripter2K5
                 {
                     using (CryptoStream csWriter = new CryptoStream(ms, RijndaelCipher.CreateDecryptor(rijKey, rijVI), CryptoStreamMode.Write))
                     {
-                        using (StreamWriter txtWriter = new StreamWriter(csWriter))
+                        using (StreamWriter txtWriter = new StreamWriter(csWriter, CipherTextEncoding))
                         {
                             using (StringReader srTemp = new StringReader(sourceString))
                             {
@@ -336,7 +350,7 @@ namespace Scripter2K5
                     catch (Exception ex)
                     {
                         MessageBox.Show(ex.Message);
-                        return decryptedStringList;
+                        return null;
                     }
                     finally
                     {
@@ -461,7 +475,7 @@ namespace Scripter2K5
             string mainString = "";
             try
             {
-                using (StreamReader sr = new StreamReader(fileName, Encoding.Default))
+                using (StreamReader sr = new StreamReader(fileName, CipherTextEncoding, false))
                 {
                     mainString = sr.ReadToEnd();
                 }
@@ -510,6 +524,9 @@ namespace Scripter2K5
                     fsOutput.WriteByte((byte)data);
 
                 fsOutput.Close();
+                encStream.Close(); fsInput.Close();
+
+                File.Delete(fileName); File.Move(destFileName, fileName);
 
             }
             catch (Exception ex)
@@ -518,7 +535,7 @@ namespace Scripter2K5
             }
             finally
             {
-                encStream.Close(); fsInput.Close();
+                fsOutput.Close(); encStream.Close(); fsInput.Close();
 
             }
         }
@@ -528,7 +545,7 @@ namespace Scripter2K5
             string mainString = "";
             try
             {
-                using (StreamReader sr = new StreamReader(fileName, Encoding.Default))
+                using (StreamReader sr = new StreamReader(fileName, CipherTextEncoding, false))
                 {
                     mainString = sr.ReadToEnd();
                 }
@@ -536,13 +553,17 @@ namespace Scripter2K5
                 {
                     return;
                 }
+                // Decrypted before the file is opened, since opening it empties it.
+                byte[] decryptedString = DecryptString(
+                    mainString, KeyForSql, IVForSql);
+                if (decryptedString == null)
+                {
+                    return;
+                }
                 using (FileStream fs = new FileStream(fileName, FileMode.Create))
                 {
                     using (BinaryWriter br = new BinaryWriter(fs))
                     {
-                        byte[] decryptedString = DecryptString(
-                            mainString, KeyForSql, IVForSql);
-
                         br.Write(decryptedString);
                         br.Close();
                     }
@@ -561,7 +582,7 @@ namespace Scripter2K5
             string mainString = "";
             try
             {
-                using (StreamReader sr = new StreamReader(fileName, Encoding.Default))
+                using (StreamReader sr = new StreamReader(fileName, CipherTextEncoding, false))
                 {
                     mainString = sr.ReadToEnd();
                 }
@@ -569,13 +590,17 @@ namespace Scripter2K5
                 {
                     return;
                 }
+                // Decrypted before the file is opened, since opening it empties it.
+                byte[] decryptedString = DecryptString(
+                    mainString, rijnKey, rijnIV);
+                if (decryptedString == null)
+                {
+                    return;
+                }
                 using (FileStream fs = new FileStream(fileName, FileMode.Create))
                 {
                     using (BinaryWriter br = new BinaryWriter(fs))
                     {
-                        byte[] decryptedString = DecryptString(
-                            mainString, rijnKey, rijnIV);
-
                         br.Write(decryptedString);
                         br.Close();
                     }
@@ -597,7 +622,7 @@ namespace Scripter2K5
             string mainString = "";
             try
             {
-                using (StreamReader sr = new StreamReader(fileName, Encoding.Default))
+                using (StreamReader sr = new StreamReader(fileName, CipherTextEncoding, false))
                 {
                     mainString = sr.ReadToEnd();
                 }
@@ -630,7 +655,7 @@ namespace Scripter2K5
             string mainString = "";
             try
             {
-                using (StreamReader sr = new StreamReader(fileName, Encoding.Default))
+                using (StreamReader sr = new StreamReader(fileName, CipherTextEncoding, false))
                 {
                     mainString = sr.ReadToEnd();
                 }
@@ -638,13 +663,17 @@ namespace Scripter2K5
                 {
                     return;
                 }
+                // Decrypted before the file is opened, since opening it empties it.
+                byte[] decryptedString = DecryptString(
+                    mainString, Key, IV);
+                if (decryptedString == null)
+                {
+                    return;
+                }
                 using (FileStream fs = new FileStream(fileName, FileMode.Create))
                 {
                     using (BinaryWriter br = new BinaryWriter(fs))
                     {
-                        byte[] decryptedString = DecryptString(
-                            mainString, Key, IV);
-
                         br.Write(decryptedString);
                         br.Close();
                     }
@@ -927,6 +956,13 @@ namespace Scripter2K5
             {
                 MessageBox.Show(ex.Message);
             }
+            finally
+            {
+                if (fsOutput != null)
+                {
+                    fsOutput.Close();
+                }
+            }
         }
       
         public void DecryptEnigma(string sourceFile, string destFile)
@@ -980,9 +1016,9 @@ namespace Scripter2K5
                             {
                                 text = text + link[i, k];
                             }
-                            text = text.TrimEnd('~');
-                            text_W.Write(text);
                         }
+                        text = text.TrimEnd('~');
+                        text_W.Write(text);
                         text_W.Close();
                     }
                 }
@@ -1221,7 +1257,8 @@ namespace Scripter2K5
         public string DecryptData(String inName, byte[] rijnKey, byte[] rijnIV)
         {
             FileStream fsInput = new FileStream(inName, FileMode.Open, FileAccess.Read);
-            string encryptKey = "";
+            // The decrypted file, whose name is returned.
+            string encryptKey = Path.GetTempFileName();
 
             FileStream fsDecrypted = new FileStream(encryptKey, FileMode.OpenOrCreate, FileAccess.Write);
 
@@ -1240,6 +1277,11 @@ namespace Scripter2K5
             while (startPoint < lengthofInput)
             {
                 readBytes = encStream.Read(bytearrayinput, 0, 100);
+                // The plain text is shorter than the input by its padding.
+                if (readBytes == 0)
+                {
+                    break;
+                }
                 fsDecrypted.Write(bytearrayinput, 0, readBytes);
                 startPoint = (startPoint + readBytes);
                 Console.WriteLine("{0} bytes processed", startPoint);
@@ -1254,7 +1296,8 @@ namespace Scripter2K5
         public string DecryptData(String inName)
         {
             FileStream fsInput = new FileStream(inName, FileMode.Open, FileAccess.Read);
-            string encryptKey = "";
+            // The decrypted file, whose name is returned.
+            string encryptKey = Path.GetTempFileName();
 
             FileStream fsDecrypted = new FileStream(encryptKey, FileMode.OpenOrCreate, FileAccess.Write);
 
@@ -1273,6 +1316,11 @@ namespace Scripter2K5
             while (startPoint < lengthofInput)
             {
                 readBytes = encStream.Read(bytearrayinput, 0, 100);
+                // The plain text is shorter than the input by its padding.
+                if (readBytes == 0)
+                {
+                    break;
+                }
                 fsDecrypted.Write(bytearrayinput, 0, readBytes);
                 startPoint = (startPoint + readBytes);
                 Console.WriteLine("{0} bytes processed", startPoint);

@@ -104,7 +104,7 @@ namespace Scripter2K5
                 sb.Append("<html><head><title></title></head><body><table border=1  bordercolor= #CCCCCC width=100% cellspacing=0 cellpadding=0 >");
                 sb.Append("<tr><td width=50 >");
                 
-                sb.Append(htmlHeader);
+                sb.Append(System.Net.WebUtility.HtmlEncode(htmlHeader));
 
                 // logReference is written without quotes or escaping, so a value with spaces or
                 // ">" breaks the link and anchor markup.
@@ -112,9 +112,8 @@ namespace Scripter2K5
                 sb.Append(logReference);
                 sb.Append(">");
 
-                // htmlHeader and htmlDetails are inserted raw, so any markup in them is rendered
-                // by the browser.
-                sb.Append(htmlDetails);
+                // The header, details and inner exception text are encoded, so they show as text.
+                sb.Append(System.Net.WebUtility.HtmlEncode(htmlDetails));
                 sb.Append("</a></td></tr>");
 
                 sb.Append("<tr><td colspan=2>Details of Errors</td></tr>");
@@ -128,11 +127,11 @@ namespace Scripter2K5
                 // only when there is none.
                 if (!String.IsNullOrEmpty(innerExceptionDetails))
                 {
-                    sb.Append(innerExceptionDetails);
+                    sb.Append(System.Net.WebUtility.HtmlEncode(innerExceptionDetails));
                 }
                 else
                 {
-                    sb.Append(htmlDetails);
+                    sb.Append(System.Net.WebUtility.HtmlEncode(htmlDetails));
                 }
 
                 sb.Append("</td></tr>");

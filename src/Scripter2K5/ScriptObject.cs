@@ -81,9 +81,9 @@ namespace Scripter2K5
                 // The last two characters of the trimmed procedure header are used as the marker
                 // for lines to change.
                 delimiter = cs_replaced_sp_text.Substring(cs_replaced_sp_text.Length - 2, 2).ToString();
-                // Three characters are cut from the end of the header, one more than the marker,
-                // and the encryption clause is put in their place.
-                packedsp_text = cs_replaced_sp_text.Substring(0, cs_replaced_sp_text.Length - 3) +
+                // The marker is cut from the end of the header and the encryption clause is put in
+                // its place.
+                packedsp_text = cs_replaced_sp_text.Substring(0, cs_replaced_sp_text.Length - 2) +
                                                            "\r\n\t WITH ENCRYPTION AS \r\n -- sp_addLogin \r\n ";
                 // Only lines containing the marker are rewritten, and Replace changes them only if
                 // they hold the full trimmed header text.

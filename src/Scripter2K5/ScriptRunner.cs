@@ -102,13 +102,12 @@ namespace Scripter2K5
 
             string extension = "";
             int dotPosition = -1;
-            // Takes exactly three characters after the last dot, so "a.sq" throws and a path
-            // without a dot reads from the start; any other extension leaves fileType at its
-            // previous value.
+            // Takes at most three characters after the last dot, and a path without a dot reads
+            // from the start; any other extension leaves fileType at its previous value.
             if (scriptFile.Length > 3)
             {
                 dotPosition = scriptFile.LastIndexOf('.');
-                extension = scriptFile.Substring((dotPosition + 1), 3);
+                extension = scriptFile.Substring((dotPosition + 1), Math.Min(3, scriptFile.Length - dotPosition - 1));
             }
 
             extension = extension.ToUpper();
@@ -153,6 +152,8 @@ namespace Scripter2K5
         private long readSQLScript()
         {
             result = 0;
+            // A new reader for each file, so a database name is only that of the file being read.
+            ExlReader = new ExlFileReaderClass();
             try
             {
                 // supply the deployment key bytes
@@ -196,8 +197,8 @@ namespace Scripter2K5
                 }
 
                 conStrBuilder.DataSource = this.serverNameTextBox.Text;
-                // The database name always comes from ExlReader, even for plain or encrypted SQL
-                // files, which CryptDecrypt parses.
+                // The database name comes from ExlReader, so plain or encrypted SQL files, which
+                // CryptDecrypt parses, name none and run in the login's default database.
                 conStrBuilder.InitialCatalog = this.ExlReader.GetDatabaseName;
                 // DbName must be set before MakeLogEntry, because it names the per-database log
                 // and appears in the banner.

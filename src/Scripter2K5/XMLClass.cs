@@ -156,9 +156,8 @@ namespace Scripter2K5
             }
 
             XmlComment comm = doc.CreateComment(commendString);
-            // Inserted on the document, so currNode has to be a direct child of the document, such
-            // as the root element.
-            doc.InsertBefore(comm, currNode);
+            // Inserted in currNode's parent, just before currNode.
+            currNode.ParentNode.InsertBefore(comm, currNode);
         }
 
 
@@ -235,20 +234,20 @@ namespace Scripter2K5
             switch (position)
             {
                 case InsertPosition.InsertAfter:
-                    currNode.AppendChild(elm);
+                    // Beside currNode, as in InsertWhiteSpace.
+                    currNode.ParentNode.InsertAfter(elm, currNode);
                     break;
 
                 case InsertPosition.InsertBefore:
-                    currNode.PrependChild(elm);
+                    currNode.ParentNode.InsertBefore(elm, currNode);
                     break;
 
                 case InsertPosition.InsertFirst:
-                    // Throws when currNode has no children, because FirstChild is null.
-                    currNode.FirstChild.PrependChild(elm);
+                    currNode.PrependChild(elm);
                     break;
 
                 case InsertPosition.InsertLast:
-                    currNode.LastChild.AppendChild(elm);
+                    currNode.AppendChild(elm);
                     break;
             }
         }

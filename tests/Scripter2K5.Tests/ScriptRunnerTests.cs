@@ -167,6 +167,9 @@ namespace Scripter2K5.Tests
             string insert = "<Custom><CustomScript Script1=\"INSERT INTO Customer VALUES (3, 'Cy')\" /></Custom></DatabaseObjects>";
             Execute(Write(extension, "<DatabaseObjects DatabaseName=\"Accounts\">" + insert));
             Assert.Equal("Updation Completed Succesfully", WaitForRun());
+            // A SQL file names no database, so it does not run in the last XML file's.
+            Execute(Write(extension == ".xml" ? ".sql" : ".eql", "INSERT INTO Customer VALUES (4, 'Di')"));
+            Assert.Equal("Updation Completed With 1 Error(s)", WaitForRun());
             Execute(Write(extension, "<DatabaseObjects DatabaseName=\"Counter\">" + insert));
             Assert.Equal("Updation Completed With 1 Error(s)", WaitForRun());
         }

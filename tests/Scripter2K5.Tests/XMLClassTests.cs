@@ -25,9 +25,12 @@ namespace Scripter2K5.Tests
             XMLClass.InsertWhiteSpace(doc, table, InsertPosition.InsertAfter);
             XMLClass.InsertLineBreakTextNode(doc, doc.DocumentElement);
             XMLClass.AddXMLNode(doc, XmlNodeType.Element, table, "Note", "new", InsertPosition.InsertAfter);
+            XMLClass.InsertCommend(doc, table, "customers");
+            XmlNode keys = table.AppendChild(doc.CreateElement("Keys"));
+            XMLClass.AddXMLNode(doc, XmlNodeType.Element, keys, "Key", "Id", InsertPosition.InsertLast);
 
-            Assert.Equal("<?xml version=\"1.0\"?><!DOCTYPE DatabaseObjects[<!ELEMENT DatabaseObjects ANY>]><!--objects--><DatabaseObjects>\r\n"
-                + "<Table TableName=\"[dbo].[Customer]\">Customer<![CDATA[a<b]]><Note xmlns=\"Element\">new</Note></Table>\r\n\r\n</DatabaseObjects>", doc.OuterXml);
+            Assert.Equal("<?xml version=\"1.0\"?><!DOCTYPE DatabaseObjects[<!ELEMENT DatabaseObjects ANY>]><!--objects--><DatabaseObjects>\r\n<!--customers-->"
+                + "<Table TableName=\"[dbo].[Customer]\">Customer<![CDATA[a<b]]><Keys><Key xmlns=\"Element\">Id</Key></Keys></Table><Note xmlns=\"Element\">new</Note>\r\n\r\n</DatabaseObjects>", doc.OuterXml);
         }
 
         [Fact]
