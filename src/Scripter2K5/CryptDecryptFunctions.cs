@@ -367,7 +367,7 @@ namespace Scripter2K5
         {
             string sTemp = getPassword();
 
-            byte[] decryptedByteArrayBytes = null;
+            byte[] encryptedByteArrayBytes = null;
 
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
 
@@ -375,7 +375,7 @@ namespace Scripter2K5
             {
                 CryptoStream csCryptoStream = new CryptoStream(msMemoryStream, RijndaelCipher.CreateEncryptor(KeyForSql, IVForSql), CryptoStreamMode.Read);
 
-                using (MemoryStream msPlainTextMemoryStream = new MemoryStream())
+                using (MemoryStream msCipherTextMemoryStream = new MemoryStream())
                 {
                     try
                     {
@@ -383,27 +383,27 @@ namespace Scripter2K5
 
                         while ((data = csCryptoStream.ReadByte()) != -1)
                         {
-                            msPlainTextMemoryStream.WriteByte((byte)data);
+                            msCipherTextMemoryStream.WriteByte((byte)data);
                         }
-                        msPlainTextMemoryStream.Seek(0, SeekOrigin.Begin);
+                        msCipherTextMemoryStream.Seek(0, SeekOrigin.Begin);
 
                         int TextLength = 0;
-                        TextLength = (int)msPlainTextMemoryStream.Length;
+                        TextLength = (int)msCipherTextMemoryStream.Length;
 
-                        decryptedByteArrayBytes = new byte[TextLength];
-                        msPlainTextMemoryStream.Read(decryptedByteArrayBytes, 0, TextLength);
-                        msPlainTextMemoryStream.Close();
-                        return decryptedByteArrayBytes;
+                        encryptedByteArrayBytes = new byte[TextLength];
+                        msCipherTextMemoryStream.Read(encryptedByteArrayBytes, 0, TextLength);
+                        msCipherTextMemoryStream.Close();
+                        return encryptedByteArrayBytes;
                     }
                     catch (Exception ex)
                     {
                         MessageBox.Show(ex.Message);
-                        return decryptedByteArrayBytes;
+                        return encryptedByteArrayBytes;
                     }
                     finally
                     {
                         csCryptoStream.Close();
-                        msPlainTextMemoryStream.Close();
+                        msCipherTextMemoryStream.Close();
 
                     }
                 }
@@ -833,13 +833,13 @@ namespace Scripter2K5
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
             try
             {
-                List<int> encryptedContents = new List<int>();
+                List<int> plainContents = new List<int>();
                 int data = -1;
                 using (FileStream fsInput = new FileStream(sourceFileName, FileMode.Open))
                 {
                     while ((data = fsInput.ReadByte()) != -1)
                     {
-                        encryptedContents.Add(data);
+                        plainContents.Add(data);
                     }
                     fsInput.Close();
 
@@ -849,7 +849,7 @@ namespace Scripter2K5
                     using (CryptoStream encStream = new CryptoStream(fsOutput, RijndaelCipher.CreateEncryptor(KeyForSql, IVForSql),
                         CryptoStreamMode.Write))
                     {
-                        foreach (int item in encryptedContents)
+                        foreach (int item in plainContents)
                         {
                             encStream.WriteByte((byte)item);
                         }
@@ -1257,10 +1257,9 @@ namespace Scripter2K5
         public string DecryptData(String inName, byte[] rijnKey, byte[] rijnIV)
         {
             FileStream fsInput = new FileStream(inName, FileMode.Open, FileAccess.Read);
-            // The decrypted file, whose name is returned.
-            string encryptKey = Path.GetTempFileName();
+            string decryptedFileName = Path.GetTempFileName();
 
-            FileStream fsDecrypted = new FileStream(encryptKey, FileMode.OpenOrCreate, FileAccess.Write);
+            FileStream fsDecrypted = new FileStream(decryptedFileName, FileMode.OpenOrCreate, FileAccess.Write);
 
             fsDecrypted.SetLength(0);
             byte[] bytearrayinput = new byte[100];
@@ -1276,7 +1275,7 @@ namespace Scripter2K5
 
             while (startPoint < lengthofInput)
             {
-                readBytes = encStream.Read(bytearrayinput, 0, 100);
+                readBytes = encStream.Read(bytearrayinput, 0, bytearrayinput.Length);
                 // The plain text is shorter than the input by its padding.
                 if (readBytes == 0)
                 {
@@ -1291,15 +1290,14 @@ namespace Scripter2K5
             fsDecrypted.Close();
             fsInput.Close();
 
-            return encryptKey;
+            return decryptedFileName;
         }
         public string DecryptData(String inName)
         {
             FileStream fsInput = new FileStream(inName, FileMode.Open, FileAccess.Read);
-            // The decrypted file, whose name is returned.
-            string encryptKey = Path.GetTempFileName();
+            string decryptedFileName = Path.GetTempFileName();
 
-            FileStream fsDecrypted = new FileStream(encryptKey, FileMode.OpenOrCreate, FileAccess.Write);
+            FileStream fsDecrypted = new FileStream(decryptedFileName, FileMode.OpenOrCreate, FileAccess.Write);
 
             fsDecrypted.SetLength(0);
             byte[] bytearrayinput = new byte[100];
@@ -1315,7 +1313,7 @@ namespace Scripter2K5
 
             while (startPoint < lengthofInput)
             {
-                readBytes = encStream.Read(bytearrayinput, 0, 100);
+                readBytes = encStream.Read(bytearrayinput, 0, bytearrayinput.Length);
                 // The plain text is shorter than the input by its padding.
                 if (readBytes == 0)
                 {
@@ -1330,7 +1328,7 @@ namespace Scripter2K5
             fsDecrypted.Close();
             fsInput.Close();
 
-            return encryptKey;
+            return decryptedFileName;
         }
 
         public void RetrieveScriptFromFile(string scriptString)
