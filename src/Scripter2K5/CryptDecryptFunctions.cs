@@ -365,8 +365,6 @@ namespace Scripter2K5
 
         public byte[] EncryptByteArray(byte[] decryptedByteArray)
         {
-            string sTemp = getPassword();
-
             byte[] encryptedByteArrayBytes = null;
 
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
@@ -505,11 +503,7 @@ namespace Scripter2K5
 
         public void DecryptFile(string fileName, ref string errorMessage)
         {
-            string sourceFileName = fileName;
-
-            string sTemp = getPassword();
-
-            FileStream fsInput = new FileStream(sourceFileName, FileMode.Open);
+            FileStream fsInput = new FileStream(fileName, FileMode.Open);
 
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
 
@@ -698,15 +692,11 @@ namespace Scripter2K5
 
         public void DecryptFileStreamReader(string fileName)
         {
-            string sourceFileName = fileName;
-
-            string sTemp = getPassword();
-
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
             string returnString = "";
             try
             {
-                using (FileStream fsInput = new FileStream(sourceFileName, FileMode.Open))
+                using (FileStream fsInput = new FileStream(fileName, FileMode.Open))
                 {
                     using (CryptoStream encStream = new CryptoStream(fsInput, RijndaelCipher.CreateDecryptor(KeyForSql, IVForSql),
                         CryptoStreamMode.Read))
@@ -721,7 +711,7 @@ namespace Scripter2K5
                     fsInput.Close();
 
                 }
-                using (FileStream fsOutput = new FileStream(sourceFileName, FileMode.Create))
+                using (FileStream fsOutput = new FileStream(fileName, FileMode.Create))
                 {
                     using (StreamWriter swWriter = new StreamWriter(fsOutput))
                     {
@@ -740,14 +730,11 @@ namespace Scripter2K5
 
         public void EncryptFileStreamReader(string fileName)
         {
-            string sourceFileName = fileName;
-            string sTemp = getPassword();
-
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
             string returnString = "";
             try
             {
-                using (FileStream fsInput = new FileStream(sourceFileName, FileMode.Open))
+                using (FileStream fsInput = new FileStream(fileName, FileMode.Open))
                 {
 
                     using (StreamReader srReader = new StreamReader(fsInput))
@@ -757,7 +744,7 @@ namespace Scripter2K5
                     fsInput.Close();
 
                 }
-                using (FileStream fsOutput = new FileStream(sourceFileName, FileMode.Create))
+                using (FileStream fsOutput = new FileStream(fileName, FileMode.Create))
                 {
                     using (CryptoStream encStream = new CryptoStream(fsOutput, RijndaelCipher.CreateEncryptor(KeyForSql, IVForSql),
                         CryptoStreamMode.Write))
@@ -784,10 +771,6 @@ namespace Scripter2K5
 
         public void DecryptFileStream(string fileName)
         {
-            string sourceFileName = fileName;
-
-            string sTemp = getPassword();
-
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
             List<int> decryptedContents = null;
             int data = -1;
@@ -795,7 +778,7 @@ namespace Scripter2K5
             try
             {
                 decryptedContents = new List<int>();
-                using (FileStream fsInput = new FileStream(sourceFileName, FileMode.Open))
+                using (FileStream fsInput = new FileStream(fileName, FileMode.Open))
                 {
                     using (CryptoStream encStream = new CryptoStream(fsInput, RijndaelCipher.CreateDecryptor(KeyForSql, IVForSql),
                         CryptoStreamMode.Read))
@@ -808,7 +791,7 @@ namespace Scripter2K5
                     }
                     fsInput.Close();
                 }
-                using (FileStream fsOutput = new FileStream(sourceFileName, FileMode.Create))
+                using (FileStream fsOutput = new FileStream(fileName, FileMode.Create))
                 {
                     foreach (int item in decryptedContents)
                     {
@@ -827,15 +810,12 @@ namespace Scripter2K5
 
         public void EncryptFileStream(string fileName)
         {
-            string sourceFileName = fileName;
-            string sTemp = getPassword();
-
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
             try
             {
                 List<int> plainContents = new List<int>();
                 int data = -1;
-                using (FileStream fsInput = new FileStream(sourceFileName, FileMode.Open))
+                using (FileStream fsInput = new FileStream(fileName, FileMode.Open))
                 {
                     while ((data = fsInput.ReadByte()) != -1)
                     {
@@ -844,7 +824,7 @@ namespace Scripter2K5
                     fsInput.Close();
 
                 }
-                using (FileStream fsOutput = new FileStream(sourceFileName, FileMode.Create))
+                using (FileStream fsOutput = new FileStream(fileName, FileMode.Create))
                 {
                     using (CryptoStream encStream = new CryptoStream(fsOutput, RijndaelCipher.CreateEncryptor(KeyForSql, IVForSql),
                         CryptoStreamMode.Write))
@@ -1057,24 +1037,22 @@ namespace Scripter2K5
         
         public string Decrypt(string sourceFile)
         {
-            RijndaelManaged RijndaelCipher = new RijndaelManaged();
-            FileStream fsInput = null;
             StringBuilder strContents = new StringBuilder();
             try
             {
-                FileStream fsInputTemp = null;
+                FileStream fsInput = null;
                 try
                 {
-                    fsInputTemp = new FileStream(sourceFile, FileMode.Open, FileAccess.Read);
+                    fsInput = new FileStream(sourceFile, FileMode.Open, FileAccess.Read);
                     SymmetricAlgorithm symAlg = SymmetricAlgorithm.Create();
-                    CryptoStream encStream = new CryptoStream(fsInputTemp, symAlg.CreateDecryptor(Key, IV),
+                    CryptoStream encStream = new CryptoStream(fsInput, symAlg.CreateDecryptor(Key, IV),
                         CryptoStreamMode.Read);
                     StreamReader txtReader = new StreamReader(encStream);
                     using (StringWriter strWriter = new StringWriter(strContents))
                     {
                         strWriter.Write(txtReader.ReadToEnd());
                         txtReader.Close();
-                        fsInputTemp.Close();
+                        fsInput.Close();
                         strWriter.Close();
                     }
                 }

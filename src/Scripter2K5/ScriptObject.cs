@@ -31,8 +31,6 @@ namespace Scripter2K5
 
         public ScriptObject(Table inTbl, ScriptingOptions userScriptingOptions)
         {
-            bool append = userScriptingOptions.AppendToFile;
-
             ObjectName = "[" + inTbl.Schema + "].[" + inTbl.Name + "]";
             ObjectType = "Table";
             ObjectCollectionName = "TableName";
