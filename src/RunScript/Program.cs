@@ -16,11 +16,9 @@ namespace RunScript
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            {
-                // This program's entry point is in RunScript, but the form it starts is in
-                // Scripter2K5.
-                Application.Run(new Scripter2K5.ScriptRunner());
-            }
+            // This program's entry point is in RunScript, but the form it starts is in
+            // Scripter2K5.
+            Application.Run(new Scripter2K5.ScriptRunner());
         }
     }
 }

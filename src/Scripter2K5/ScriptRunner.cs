@@ -158,7 +158,7 @@ namespace Scripter2K5
             {
                 // supply the deployment key bytes
                 byte[] key = new byte[16];
-                byte[] key1 = new byte[16];
+                byte[] iv = new byte[16];
 
 
                 switch (this.fileType)
@@ -166,9 +166,6 @@ namespace Scripter2K5
                     case scriptFileType.sqlFile:
                         this.scriptString = CryptDecrypt.ReadFileToString(this.scriptFile);
                         CryptDecrypt.RetrieveScriptFromFile(scriptString);
-                        this.ScriptStringListForExecution = new List<string>();
-                        // Replaces the list created just above with the reader's own list, so it
-                        // shares that object rather than copying it.
                         this.ScriptStringListForExecution = CryptDecrypt.GetScriptStringList;
                         break;
                     case scriptFileType.xmlFile:
@@ -176,21 +173,18 @@ namespace Scripter2K5
                         this.doc = new XmlDocument();
                         this.doc.LoadXml(this.scriptString);
                         this.ExlReader.RetrieveScriptFromXMLFile(this.doc);
-                        this.ScriptStringListForExecution = new List<string>();
                         this.ScriptStringListForExecution = ExlReader.GetScriptStringList;
                         break;
                     case scriptFileType.encryptedSqlFile:
-                        this.scriptString = CryptDecrypt.Decrypt(this.scriptFile, key, key1);
+                        this.scriptString = CryptDecrypt.Decrypt(this.scriptFile, key, iv);
                         CryptDecrypt.RetrieveScriptFromFile(scriptString);
-                        this.ScriptStringListForExecution = new List<string>();
                         this.ScriptStringListForExecution = CryptDecrypt.GetScriptStringList;
                         break;
                     case scriptFileType.encryptedXmlFile:
-                        this.scriptString = CryptDecrypt.Decrypt(this.scriptFile, key, key1);
+                        this.scriptString = CryptDecrypt.Decrypt(this.scriptFile, key, iv);
                         this.doc = new XmlDocument();
                         this.doc.LoadXml(this.scriptString);
                         this.ExlReader.RetrieveScriptFromXMLFile(this.doc);
-                        this.ScriptStringListForExecution = new List<string>();
                         this.ScriptStringListForExecution = ExlReader.GetScriptStringList;
                         break;
 
@@ -360,7 +354,7 @@ namespace Scripter2K5
 
                     // Progress is counted before the statement runs: for 3 statements the first
                     // reports 33 and the last 100.
-                    percentCompleted = (int)((float)numberExecuted / (float)ScriptStringListForExecution.Count * 100);
+                    percentCompleted = (int)((float)numberExecuted / ScriptStringListForExecution.Count * 100);
                     if (percentCompleted > highestPercentageReached)
                     {
                         highestPercentageReached = percentCompleted;
@@ -377,30 +371,26 @@ namespace Scripter2K5
                     }
                     else
                     {
+                        try
                         {
-                            try
+                            cmd.ExecuteNonQuery();
+                        }
+                        catch (Exception ex)
+                        {
+                            result = result + 1;
+                            // Only the first non-empty line of a failed statement is logged, to
+                            // identify it without writing out the whole batch.
+                            string[] statementLines = statement.Split(sqlCommandSeperators, StringSplitOptions.RemoveEmptyEntries);
+                            if (statementLines.Length > 0)
                             {
-                                cmd.ExecuteNonQuery();
+                                // The log line reads "[Script Execution Error] : error : While
+                                // executing statement ...".
+                                MakeLogEntry("Script Execution Error", ex.Message, "While executing statement " + statementLines[0]);
                             }
-                            catch (Exception ex)
+                            else
                             {
-                                result = result + 1;
-                                string[] syntaxChecker = null;
-                                // Only the first non-empty line of a failed statement is logged,
-                                // to identify it without writing out the whole batch.
-                                syntaxChecker = statement.Split(sqlCommandSeperators, StringSplitOptions.RemoveEmptyEntries);
-                                if (syntaxChecker.Length > 0)
-                                {
-                                    // The log line reads "[Script Execution Error] : error :
-                                    // While executing statement ...".
-                                    MakeLogEntry("Script Execution Error", ex.Message, "While executing statement " + syntaxChecker[0]);
-                                }
-                                else
-                                {
-                                    MakeLogEntry(ex, "Script Execution Error");
-                                }
+                                MakeLogEntry(ex, "Script Execution Error");
                             }
-
                         }
                     }
                 }
