@@ -67,19 +67,19 @@ namespace Scripter2K5
         /// <returns></returns>
         public XmlElement InsertElementNode(XmlDocument doc, XmlElement parentNode, string nodeName, string nodeInnerText)
         {
-            XmlElement xTableNode=null;
+            XmlElement xElementNode=null;
             try
             {
                 // The element is created but not attached; parentNode is not used here and the
                 // caller appends the result.
-                xTableNode = XMLClass.AddElementXMLNode(doc, parentNode, nodeName, nodeInnerText);
-                return xTableNode;
+                xElementNode = XMLClass.AddElementXMLNode(doc, parentNode, nodeName, nodeInnerText);
+                return xElementNode;
 
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                return xTableNode;
+                return xElementNode;
             }
         }
 
@@ -185,7 +185,7 @@ namespace Scripter2K5
                 
                 xAttribute = doc.CreateAttribute(NodeAttributeStartText + i.ToString());
 
-                xAttribute.Value = scriptLine.ToString();
+                xAttribute.Value = scriptLine;
                 scriptNode.Attributes.Append(xAttribute);
             }
             return scriptNode;

@@ -68,7 +68,7 @@ namespace Scripter2K5
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString(), "Error log updation Error", MessageBoxButtons.OK);
+                MessageBox.Show(ex.Message, "Error log updation Error", MessageBoxButtons.OK);
                 return 0;
             }
         }
@@ -146,7 +146,7 @@ namespace Scripter2K5
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString(), "Error log updation Error", MessageBoxButtons.OK);
+                MessageBox.Show(ex.Message, "Error log updation Error", MessageBoxButtons.OK);
                 return 0;
             }
         }
@@ -201,7 +201,7 @@ namespace Scripter2K5
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString(), "Error log updation Error", MessageBoxButtons.OK);
+                MessageBox.Show(ex.Message, "Error log updation Error", MessageBoxButtons.OK);
                 return 0;
             }
         }

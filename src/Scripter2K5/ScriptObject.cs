@@ -78,7 +78,7 @@ namespace Scripter2K5
                 cs_replaced_sp_text = inSP.TextHeader.Trim();
                 // The last two characters of the trimmed procedure header are used as the marker
                 // for lines to change.
-                delimiter = cs_replaced_sp_text.Substring(cs_replaced_sp_text.Length - 2, 2).ToString();
+                delimiter = cs_replaced_sp_text.Substring(cs_replaced_sp_text.Length - 2, 2);
                 // The marker is cut from the end of the header and the encryption clause is put in
                 // its place.
                 packedsp_text = cs_replaced_sp_text.Substring(0, cs_replaced_sp_text.Length - 2) +
@@ -136,7 +136,6 @@ namespace Scripter2K5
             this.DropScript = inUsr.Script(userScriptingOptions);
 
             userScriptingOptions.IncludeIfNotExists = false;
-            userScriptingOptions.IncludeIfNotExists = false;
             userScriptingOptions.ScriptDrops = false;
             this.CreateScript = inUsr.Script(userScriptingOptions);
 
@@ -159,7 +158,6 @@ namespace Scripter2K5
             DropScript = inUdf.Script(udfScriptingOptions);
 
             udfScriptingOptions.IncludeIfNotExists = false;
-            udfScriptingOptions.IncludeIfNotExists = false;
             udfScriptingOptions.ScriptDrops = false;
             CreateScript = inUdf.Script(udfScriptingOptions);
 
@@ -178,7 +176,6 @@ namespace Scripter2K5
             idxScriptingOptions.ScriptDrops = true;
             DropScript = idx.Script(idxScriptingOptions);
 
-            idxScriptingOptions.IncludeIfNotExists = false;
             idxScriptingOptions.IncludeIfNotExists = false;
             idxScriptingOptions.ScriptDrops = false;
             CreateScript = idx.Script(idxScriptingOptions);
@@ -199,7 +196,6 @@ namespace Scripter2K5
             DropScript = fk.Script(fkScriptingOptions);
 
             fkScriptingOptions.IncludeIfNotExists = false;
-            fkScriptingOptions.IncludeIfNotExists = false;
             fkScriptingOptions.ScriptDrops = false;
             CreateScript = fk.Script(fkScriptingOptions);
 
@@ -218,7 +214,6 @@ namespace Scripter2K5
             dfcScriptingOptions.ScriptDrops = true;
             DropScript = dfc.Script(dfcScriptingOptions);
 
-            dfcScriptingOptions.IncludeIfNotExists = false;
             dfcScriptingOptions.IncludeIfNotExists = false;
             dfcScriptingOptions.ScriptDrops = false;
             CreateScript = dfc.Script(dfcScriptingOptions);

@@ -126,7 +126,7 @@ namespace Scripter2K5
         /// <param name="currNode"></param>
         public static void InsertLineBreakTextNode(XmlDocument doc, XmlNode currNode)
         {
-            XmlNode txt = doc.CreateTextNode("\r\n"); ;
+            XmlNode txt = doc.CreateTextNode("\r\n");
 
             if (currNode == null)
             {
