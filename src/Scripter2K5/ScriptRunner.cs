@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Data.SqlClient;
 using Microsoft.SqlServer.Management.Smo;
-using System.Collections.Generic;
 
 namespace Scripter2K5
 {
